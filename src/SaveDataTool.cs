@@ -1,0 +1,14 @@
+using System.Reflection;
+
+public class SaveDataTool {
+    public static void CopyFieldFrom<TParent, TChild>(TParent parent, TChild child) where TChild : TParent, new()
+    {
+        // Public instance fields of the parent's runtime type are copied by reference: the
+        // dictionaries end up shared, not cloned. Private fields and properties are skipped.
+        FieldInfo[] filedInfos = parent.GetType().GetFields();
+        foreach (var item in filedInfos)
+        {
+            item.SetValue(child, item.GetValue(parent));
+        }
+    }
+}
