@@ -637,6 +637,7 @@ public class SaveDataManager
         }
         CutMoney(costMoney);
         UnlockTask(taskId);
+        SaveData();
     }
 
     /// <summary> 普通关卡完成结算 </summary>
@@ -891,6 +892,10 @@ public class SaveDataManager
     private void RefreshShowInterstitialDay()
     {
         PlayerPrefsTools.SetIsShowShowInterstitial(false);
+        if (OnShowShowInterstitialDayChange != null)
+        {
+            OnShowShowInterstitialDayChange.Invoke();
+        }
     }
 
     /// <summary> 刷新 通关获得双倍金币次数 </summary>
@@ -958,6 +963,7 @@ public class SaveDataManager
     {
         if (BaseSinglton<VehicleManager>.Instance.CurVehicleData)
         {
+            BaseSinglton<VehicleManager>.Instance.SaveCurVehicleDurableInfo();
         }
     }
     #endregion
