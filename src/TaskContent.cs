@@ -9,7 +9,7 @@ public class TaskContent
     /// <summary> 固定金额，或每100分的奖励 </summary>
     public int RewardParam;
     /// <summary> 完成后解锁的关卡 </summary>
-    public List<int> FinishUnlockITaskIdList = new List<int>();
+    public List<int> FinishUnlockITaskIdList;
     /// <summary> 是否计入关卡进度统计 </summary>
     public bool IsNeedStatProc;
 }
