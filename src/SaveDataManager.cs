@@ -161,8 +161,8 @@ public class SaveDataManager
 
             //将存档文件读取到相应版本的数据
             object oldVersionSaveData = ReadLocalData(LocalSaveDataVersion);
-            // The chain runs from the local version up, one step at a time. Starting at 10 goes
-            // 10→11→12→13, and 13 then recurses with VersionNone.
+            // The chain runs from the local version up, one step at a time, and ends at the target
+            // version.
             object newVersionSaveData = UpdateDataFrom(oldVersionSaveData, LocalSaveDataVersion);
 
             //升级到最新存档数据
@@ -254,8 +254,8 @@ public class SaveDataManager
             case SaveDataVersion.Version13:
                 return ReadDataTo<DataVersion13.SaveDataContent2>();
             default:
-                // Versions with no case return null, and the upgrade then runs on null data.
-                return null;
+                // A version with no case is read in the current format.
+                return ReadDataTo<DataVersion10.SaveDataContent2>();
         }
     }
 
@@ -290,10 +290,11 @@ public class SaveDataManager
                 next = CreateNextVersionData<DataVersion12.SaveDataContent2, DataVersion13.SaveDataContent2>(data as DataVersion12.SaveDataContent2);
                 nextLocalVersion = SaveDataVersion.Version13;
                 break;
-            // No case sets a next version here, so the recursion continues with null data and
-            // VersionNone.
+            // 13 and unknown versions already hold the current data, which is handed on as it is.
             case SaveDataVersion.Version13:
-
+            default:
+                next = data;
+                nextLocalVersion = SaveDataManager.Version;
                 break;
         }
         //递归升级存档

@@ -139,6 +139,16 @@ public class SaveDataManagerTests : IDisposable
         Assert.True(save.GetTaskInfo(1021).IsUnlock);
         Assert.Equal(10, PlayerPrefs.GetInt(VersionKey, -1));
         Assert.True(Reload().GetTaskInfo(1021).IsUnlock);
+
+        // A save recorded at 11 goes up to 13 and is kept; an unknown version reads the current format.
+        DataVersion11.SaveDataContent2 v11 = new DataVersion11.SaveDataContent2();
+        v11.CopyData(SaveDataManager.Instance.Data);
+        WriteSave(SaveDataManager.PATH_DATA, v11);
+        PlayerPrefs.SetInt(VersionKey, 11);
+        Assert.Equal(70, Reload().Money);
+        PlayerPrefs.SetInt(VersionKey, 7);
+        Assert.IsType<DataVersion13.SaveDataContent2>(Reload().Data);
+        Assert.Equal(10, PlayerPrefs.GetInt(VersionKey, -1));
     }
 
     [Fact]
