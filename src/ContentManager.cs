@@ -18,7 +18,7 @@ public class ContentManager : BaseSinglton<ContentManager>
 
     private static List<T> ReadContents<T>(string fileName)
     {
-        return JsonManager.ReadFromJosn<List<T>>(Application.streamingAssetsPath + "/" + fileName);
+        return JsonManager.ReadFromJson<List<T>>(Application.streamingAssetsPath + "/" + fileName);
     }
 
     public List<T> DataToList<T>(Dictionary<int, T> dic)

@@ -10,7 +10,7 @@ public static class JsonManager
     }
 
     /// <summary> 文件不存在时抛出异常 </summary>
-    public static T ReadFromJosn<T>(string path)
+    public static T ReadFromJson<T>(string path)
     {
         return JsonConvert.DeserializeObject<T>(File.ReadAllText(path));
     }

@@ -120,7 +120,7 @@ public class SaveDataManager
         Data.InitDataContent();
         // The version is recorded before the first write. A crash between the two leaves a version
         // key with no file, and Init then recreates the file.
-        RecordSaveDateVersion(SaveDataVersion.Version10);
+        RecordSaveDataVersion(SaveDataVersion.Version10);
         SaveData();
     }
 
@@ -168,7 +168,7 @@ public class SaveDataManager
             //升级到最新存档数据
             Data = newVersionSaveData as DataVersion10.SaveDataContent2;
             //记录最新存档版本
-            RecordSaveDateVersion(SaveDataVersion.Version10);
+            RecordSaveDataVersion(SaveDataVersion.Version10);
             //保存更新后的数据
             SaveData();
         }
@@ -187,7 +187,7 @@ public class SaveDataManager
         return result;
     }
 
-    private static void RecordSaveDateVersion(SaveDataVersion saveDataVersion)
+    private static void RecordSaveDataVersion(SaveDataVersion saveDataVersion)
     {
         PlayerPrefs.SetInt(SaveDataVersionKeyOfPlayerPrefs, (int)saveDataVersion);
         // Save is forced so the version key survives an abrupt exit right after a migration.
@@ -334,7 +334,7 @@ public class SaveDataManager
     }
 
     #region 事件调用
-    private void InovkeOnMoneyChangeEvent()
+    private void InvokeOnMoneyChangeEvent()
     {
         if (OnMoneyChangeEvent != null)
         {
@@ -369,7 +369,7 @@ public class SaveDataManager
         // Item 1001001 is the money item. Only that id raises the money-change event.
         if (itemId == 1001001)
         {
-            InovkeOnMoneyChangeEvent();
+            InvokeOnMoneyChangeEvent();
         }
 
         SaveData();
@@ -836,7 +836,7 @@ public class SaveDataManager
 
         try
         {
-            return JsonManager.ReadFromJosn<CarDamageInfoDatContent>(path);
+            return JsonManager.ReadFromJson<CarDamageInfoDatContent>(path);
         }
         catch (Exception)
         {

@@ -5,8 +5,8 @@ public class SaveDataTool {
     {
         // Public instance fields of the parent's runtime type are copied by reference: the
         // dictionaries end up shared, not cloned. Private fields and properties are skipped.
-        FieldInfo[] filedInfos = parent.GetType().GetFields();
-        foreach (var item in filedInfos)
+        FieldInfo[] fieldInfos = parent.GetType().GetFields();
+        foreach (var item in fieldInfos)
         {
             item.SetValue(child, item.GetValue(parent));
         }
