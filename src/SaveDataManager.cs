@@ -77,11 +77,10 @@ public class SaveDataManager
         {
             // A missing key yields 10, so a device that has never recorded a version is read as
             // Version10.
-            int result = PlayerPrefs.GetInt(
+            return (SaveDataVersion)PlayerPrefs.GetInt(
                 SaveDataManager.SaveDataVersionKeyOfPlayerPrefs,
-                10
+                (int)SaveDataVersion.Version10
                 );
-            return (SaveDataVersion)result;
         }
     }
 
@@ -91,7 +90,7 @@ public class SaveDataManager
         {
             // Any difference counts, including a local version numbered above the target. In that
             // case the upgrade chain is entered.
-            return !(LocalSaveDataVersion == SaveDataManager.Version);
+            return LocalSaveDataVersion != SaveDataManager.Version;
         }
     }
 
