@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-  /// <summary> 存档数据类65 </summary>
+  /// <summary> 存档数据类 </summary>
   [System.Serializable]
 public class SaveDataContent {
     /// <summary> 当前驾驶的载具 </summary>

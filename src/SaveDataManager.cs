@@ -23,9 +23,9 @@ public class SaveDataManager
     /// </summary>
     public const string SaveDataVersionKeyOfPlayerPrefs = "SaveDataVersion";
 
-    /// <summary>2.初始化AES密钥和偏移量（任意字符串进行SHA256运算）偏移量为加密算法初始化向量，密钥就是秘钥。</summary>
+    /// <summary>初始化AES密钥和偏移量（任意字符串进行SHA256运算）偏移量为加密算法初始化向量，密钥就是秘钥。</summary>
     public const string AES_KEY = "<AES_KEY_PLACEHOLDER>";
-    /// <summary>2.初始化AES密钥和偏移量（任意字符串进行SHA256运算）</summary>偏移量为加密算法初始化向量，密钥就是秘钥。
+    /// <summary>初始化AES密钥和偏移量（任意字符串进行SHA256运算）偏移量为加密算法初始化向量，密钥就是秘钥。</summary>
     public const string AES_IV = "<AES_IV_PLACEHOLDER>";
     /// <summary> 数据存储的类 </summary>
     private DataVersion10.SaveDataContent2 _curDataContent;
@@ -316,7 +316,7 @@ public class SaveDataManager
             // takes the no-upgrade path.
             CreateData();
         }
-        //超号存档数据并读取
+        //升级存档数据并读取
         ReadTryUpdateSaveData();
 
         //增加事件

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 namespace DataVersion0
 {
-    /// <summary> 存档数据类 当前65 </summary>
+    /// <summary> 存档数据类 当前 </summary>
     [System.Serializable]
     public class SaveDataContent2 : BaseSaveDataContent
     {
